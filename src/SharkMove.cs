@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Script for shark move randamly between the points this is for game journey
+/// </summary>
+public class SharkMove : MonoBehaviour
+{
+    public Transform[] movePoints;
+    public float speed;
+    int num;
+	// Use this for initialization
+	void Start ()
+    {
+        // movePoints must not be empty, or indexing throws.
+        num = Random.Range(0, movePoints.Length);
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+        // Within one unit the shark takes a new random point, which may be the same one.
+        if (Vector3.Distance(transform.position, movePoints[num].position) > 1)
+        {
+            // Lerp by speed*deltaTime slows the shark as it nears the point.
+            transform.position = Vector3.Lerp(transform.position, movePoints[num].position, speed * Time.deltaTime);
+            transform.LookAt(movePoints[num].position);
+        }
+        else
+        {
+            num = Random.Range(0, movePoints.Length);
+        }
+	}
+}
