@@ -75,7 +75,7 @@ public class PlaneController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only gun levels 3, 8 and 1 change the damage; any other level keeps whatever the
+    /// Only gun levels 3, 2 and 1 change the damage; any other level keeps whatever the
     /// BulletScript already has.
     /// </summary>
     private void SetFireValue()
@@ -87,7 +87,7 @@ public class PlaneController : MonoBehaviour
                 bullets[0].GetComponent<BulletScript>().damage = 8f;
             }
         }
-        else if (PlayerPrefs.GetInt("gunLevel") == 8)
+        else if (PlayerPrefs.GetInt("gunLevel") == 2)
         {
             if (bullets[0])
             {

@@ -110,7 +110,7 @@ public class PlayerController : MonoBehaviour
         {
             bullets.GetComponent<BulletScript>().damage = 8f;
         }
-        else if (PlayerPrefs.GetInt("gunLevel") == 8)
+        else if (PlayerPrefs.GetInt("gunLevel") == 2)
         {
             bullets.GetComponent<BulletScript>().damage = 6f;
         }

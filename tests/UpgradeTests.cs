@@ -22,3 +22,22 @@ public class UpgradeTests : Play
         Assert.Contains("sound NoMoneySound", Log);
     }
 }
+
+public class GunLevelTests : Play
+{
+    [Theory]
+    [InlineData(1, 5)]
+    [InlineData(2, 6)]
+    [InlineData(3, 8)]
+    [InlineData(4, 4)]
+    public void GunLevelSetsTheBulletDamageInRobotAndPlaneMode(int gunLevel, float damage)
+    {
+        PlayerPrefs.SetInt("gunLevel", gunLevel);
+        Open();
+        Assert.Equal(damage, Scenes.Robot.bullets.GetComponent<BulletScript>().damage);
+        Scenes.Robot.PlaneTransform();
+        Scenes.Run(4.1f);
+        Assert.True(Scenes.Plane.enabled);
+        Assert.Equal(damage, Scenes.Plane.bullets[0].GetComponent<BulletScript>().damage);
+    }
+}
