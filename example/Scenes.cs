@@ -24,7 +24,7 @@ public static class Scenes
     public static UnderWater Water;
     public static DestroyPlayer Hazard;
     public static TouchAim TouchAim;
-    static string built;
+    static int built;
 
     /// <summary>Starts play on the named scene, as the engine does with the first scene.</summary>
     public static void Open(string scene)
@@ -40,13 +40,13 @@ public static class Scenes
         for (int i = (int)System.Math.Round(seconds / Step); i > 0; i--)
         {
             Engine.Frame(Step);
-            if (SceneManager.GetActiveScene().name != built) Build(SceneManager.GetActiveScene().name);
+            if (SceneManager.GetActiveScene().handle != built) Build(SceneManager.GetActiveScene().name);
         }
     }
 
     static void Build(string scene)
     {
-        built = scene;
+        built = SceneManager.GetActiveScene().handle;
         if (scene == "Splash") Obj("Splash").AddComponent<StartNextScene>();
         else if (scene == "MainMenu") BuildMainMenu();
         else if (scene == "GamePlay") BuildGamePlay();

@@ -252,7 +252,12 @@ namespace UnityEngine
             destroys.Clear();
             routines.Clear();
             loading = null;
-            activeScene = new SceneManagement.Scene { name = sceneName, buildIndex = System.Array.IndexOf(scenesInBuild, sceneName) };
+            activeScene = new SceneManagement.Scene
+            {
+                name = sceneName,
+                buildIndex = System.Array.IndexOf(scenesInBuild, sceneName),
+                handle = activeScene.handle + 1,
+            };
             Debug.Log("scene " + sceneName);
         }
 
@@ -332,6 +337,8 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
+        /// <summary>Differs for each load, even of the same scene.</summary>
+        public int handle;
     }
 
     public static class SceneManager
