@@ -61,6 +61,12 @@ public class UIManager1 : MonoBehaviour
         }
     }
 
+    // A destroyed scene's handler must not stay on the static event.
+    void OnDestroy()
+    {
+        ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBack;
+    }
+
     // Update is called once per frame
     void Update()
     {
