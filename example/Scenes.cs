@@ -259,6 +259,7 @@ public static class Scenes
         Water.waterEffect = Off(Obj("WaterEffect"));
         Water.bubbleEffect = Off(Obj("Bubbles"));
         Hazard = Obj("Hazard", null, -30, 0, 0).AddComponent<DestroyPlayer>();
+        Hazard.gameObject.AddComponent<BoxCollider>();
 
         Game.joyStick = joyStick;
         Game.fireBullet = FireButton.gameObject;

@@ -30,6 +30,10 @@ namespace UnityEngine
             return clone;
         }
 
+        /// <summary>Host side, as in Unity: the live components of a type on active objects.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Component =>
+            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
+
         public static void Destroy(Object obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
     }
 

@@ -4,10 +4,13 @@ using Xunit;
 public class UpgradeTests : Play
 {
     [Fact]
-    public void GunUpgradeSpendsACoinRaisesTheLevelAndLightsItsMarker()
+    public void UpgradesSpendACoinRaiseTheLevelAndLightItsMarker()
     {
-        PlayerPrefs.SetInt("coins", 1);
+        PlayerPrefs.SetInt("coins", 2);
         Open();
+        Scenes.UI.healthUpgrade();
+        Assert.Equal(1, PlayerPrefs.GetInt("healthLevel"));
+        Assert.True(Scenes.UI.healthLevels[0].activeSelf);
         Scenes.UI.gunUpgrade();
         Assert.Equal(0, PlayerPrefs.GetInt("coins"));
         Assert.Equal(1, PlayerPrefs.GetInt("gunLevel"));
