@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor, LinuxPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { WindowsEditor, IPhonePlayer, Android }
 
     public static class Application
     {
@@ -37,8 +37,8 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => ints[key] = value;
-        /// <summary>Nothing to write: the values already live for the whole process.</summary>
-        public static void Save() { }
+        /// <summary>The values already live for the whole process; the save is logged.</summary>
+        public static void Save() => Debug.Log("preferences saved");
         public static void DeleteAll() => ints.Clear();
     }
 

@@ -6,8 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum ForceMode { Force, Acceleration, Impulse }
+    public enum RigidbodyInterpolation { None, Interpolate }
 
     public class Collider : Behaviour
     {
@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) velocity += force;
+            if (mode == ForceMode.Impulse) velocity += force;
             else velocity += force * Time.deltaTime;
         }
     }
