@@ -40,14 +40,11 @@ public class CarDamage : MonoBehaviour {
 				
 				GetComponent<Animation> ().Play ();
 					boxCollider.enabled = false;
+				StartCoroutine ("ActivateCarAgain");
 			}
 		}
 
-		// Runs on every hit, not only the killing one, so each hit starts another respawn
-		// coroutine.
-		if (tag == "car") {
-			StartCoroutine ("ActivateCarAgain");
-		} else if (tag == "shark") {
+		if (tag == "shark") {
 			// Unparented so its own Destroy does not depend on the parent.
 			transform.parent = null;
 			Destroy (gameObject, 0.2f);
@@ -61,7 +58,7 @@ public class CarDamage : MonoBehaviour {
 	{
 		yield return new WaitForSeconds (3f);
 
-		// Each child needs a MeshRenderer; hidden 3 s after the hit, restored 7 s later.
+		// Each child needs a MeshRenderer; hidden 3 s after the killing hit, restored 7 s later.
 		for (int i = 0; i < transform.childCount; i++) {
 			transform.GetChild (i).GetComponent<MeshRenderer> ().enabled = false;
 		}

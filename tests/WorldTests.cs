@@ -72,6 +72,9 @@ public class WorldTests : Play
         CarDamage car = Scenes.Car;
         Vector3 start = car.transform.position;
         MeshRenderer body = car.transform.GetChild(0).GetComponent<MeshRenderer>();
+        car.ReduceCarHealth(5);
+        Scenes.Run(3.05f);
+        Assert.True(body.enabled);
         car.ReduceCarHealth(20);
         car.ReduceCarHealth(5);
         Assert.Equal(1, Blasts());
