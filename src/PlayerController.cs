@@ -266,11 +266,12 @@ public class PlayerController : MonoBehaviour
         // Lifts the body half a unit so the new collider starts clear of the ground.
         transform.position = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
         planeControlles.SetActive(true);
-        crossHair.SetActive(true);
         mainCam.GetComponent<SmoothFollow>().enabled = false;
         mainCam.GetComponent<CameraSmoothFollow>().enabled = true;
         // Turns off robot mode; PlaneController drives the object from here.
         enabled = false;
+        // Shown after enabled = false, whose OnDisable hides the crosshair.
+        crossHair.SetActive(true);
 
     }
 

@@ -198,7 +198,7 @@ public class RobotTests : Play
         Assert.True(Robot.transform.GetChild(1).gameObject.activeSelf);
         Assert.Equal(2, Robot.GetComponent<CapsuleCollider>().direction);
         Assert.Equal(start.y + 0.5f, Robot.transform.position.y, 4);
-        Assert.True(Robot.planeControlles.activeSelf && Scenes.Game.joyStick.activeSelf);
+        Assert.True(Robot.planeControlles.activeSelf && Scenes.Game.joyStick.activeSelf && Robot.crossHair.activeSelf);
         Assert.False(Robot.mainCam.GetComponent<SmoothFollow>().enabled);
         Assert.True(Robot.mainCam.GetComponent<CameraSmoothFollow>().enabled);
         Assert.False(Robot.robotBtn.activeSelf);
