@@ -93,7 +93,7 @@ public class UIManager1 : MonoBehaviour
     {
         if (status)
         {
-            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, "Mission " + (GameManager.instance.currentMissionNumb + 1) + " Completed");
+            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "Mission " + (GameManager.instance.currentMissionNumb + 1) + " Completed");
             gameWinDailog.gameObject.SetActive(true);
             // A win grants one coin, saved at once so it survives a quit.
             PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 1);
@@ -108,7 +108,7 @@ public class UIManager1 : MonoBehaviour
         }
         else
         {
-            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, "Mission " + (GameManager.instance.currentMissionNumb + 1) + " Failed");
+            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, "Mission " + (GameManager.instance.currentMissionNumb + 1) + " Failed");
             gameLoseDailog.gameObject.SetActive(true);
             myAudio.PlayOneShot(gameLose);
             if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {

@@ -110,7 +110,7 @@ public class GamePlayTests : Play
         Assert.False(Scenes.UI.gameLoseDailog.gameObject.activeSelf);
         Scenes.Run(0.2f);
         Assert.True(Scenes.UI.gameLoseDailog.gameObject.activeSelf);
-        Assert.Contains("analytics Start: Mission 1 Failed", Log);
+        Assert.Contains("analytics Fail: Mission 1 Failed", Log);
         Assert.Contains("sound LoseSound", Log);
         Assert.All(Scenes.UI.stopAudios, a => Assert.False(a.enabled));
         Scenes.Run(1);
@@ -135,7 +135,7 @@ public class GamePlayTests : Play
         Scenes.Run(0.2f);
         Assert.True(Scenes.UI.gameWinDailog.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("coins"));
-        Assert.Contains("analytics Start: Mission 1 Completed", Log);
+        Assert.Contains("analytics Complete: Mission 1 Completed", Log);
         Assert.Contains("sound WinSound", Log);
         Assert.All(Scenes.UI.stopAudios, a => Assert.False(a.enabled));
         Scenes.Run(1);
@@ -174,7 +174,7 @@ public class GamePlayTests : Play
         Assert.True(Scenes.Timer.stop);
         Assert.True(Scenes.Game.gameOver);
         Assert.True(Scenes.UI.gameLoseDailog.gameObject.activeSelf);
-        Assert.Equal(1, Count("analytics Start: Mission 1 Failed"));
+        Assert.Equal(1, Count("analytics Fail: Mission 1 Failed"));
     }
 
     [Fact]

@@ -103,7 +103,7 @@ public class WorldTests : Play
         Assert.True(Scenes.Shark == null);
         Scenes.Run(4);
         Assert.True(Scenes.UI.gameWinDailog.gameObject.activeSelf);
-        Assert.Contains("analytics Start: Mission 2 Completed", Log);
+        Assert.Contains("analytics Complete: Mission 2 Completed", Log);
     }
 
     [Fact]
