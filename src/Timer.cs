@@ -67,10 +67,10 @@ public class Timer : MonoBehaviour
             secondsText = seconds.ToString();
         }
 
-        // The fill ratio uses myTime, the timeLeft captured in Start, not the value passed to
-        // StartTimer. With myTime 300 and 150 left, fill is 0.5.
+        // The fill ratio uses totalTime, the value passed to StartTimer. With 300 and 150 left,
+        // fill is 0.5.
         float a = timeLeft;
-        a /= myTime;
+        a /= totalTime;
         timeSlider.fillAmount = a;
     }
 }
