@@ -22,7 +22,8 @@ public class TouchAim : MonoBehaviour
         // Seeded from the current angles so the first drag continues from the present aim instead
         // of snapping.
         orbitX = objectToRotateH.localEulerAngles.y;
-        orbitY = objectToRotateV.localEulerAngles.x;
+        // Read as -180..180, so a pitch of 355 starts at -5.
+        orbitY = Mathf.Repeat(objectToRotateV.localEulerAngles.x + 180, 360) - 180;
     }
 
     public void OnDrag(BaseEventData data)
