@@ -33,7 +33,7 @@ public class CarDamage : MonoBehaviour {
 		if (health <= 0 && !dead) 
 		{
 			dead = true;
-			GameObject fire = (GameObject)Instantiate (blast, transform.position, transform.rotation);
+			GameObject fire = Instantiate (blast, transform.position, transform.rotation);
 			Destroy (fire, 2f);
 
 			if (tag == "car") {

@@ -111,7 +111,7 @@ public class EnemyFireGrounded : MonoBehaviour {
 
 			GameManager.instance.updateSubObjective ();
 
-			GameObject fire = (GameObject)Instantiate (blast, transform.position, transform.rotation);
+			GameObject fire = Instantiate (blast, transform.position, transform.rotation);
 			Destroy (fire, 2f);
 
 			Destroy (gameObject, 3f);

@@ -103,7 +103,7 @@ public class GameManager : MonoBehaviour {
 			// The player object must hold all four controllers, or this throws part way through.
 			player.GetComponent<PlaneController> ().enabled = false;
 
-			GameObject fire = (GameObject)Instantiate (blast, player.position, player.rotation);
+			GameObject fire = Instantiate (blast, player.position, player.rotation);
 			Destroy (fire, 2f);
 
 			// 3 s delay lets the death animation and blast play before the lose screen.

@@ -30,7 +30,7 @@ public class MainMenu : MonoBehaviour {
 		}
 
 		// The screen is kept awake for the whole session.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	//used when async is loading from play button
