@@ -83,9 +83,7 @@ public class GameManager : MonoBehaviour {
 	public void ReducePlayerHealth(float damage)
 	{
 		playerHealth -= damage;
-		float hpslid = playerHealth;
-		hpslid = hpslid / currenHealth; 
-		playerHealthSlider.GetComponent<Image> ().fillAmount = hpslid;
+		playerHealthSlider.GetComponent<Image> ().fillAmount = playerHealth / currenHealth;
 	
 		// deadOnce makes the death sequence run a single time even as damage keeps arriving.
 		if (playerHealth <= 0 && deadOnce) {

@@ -62,8 +62,6 @@ public class PlayerController : MonoBehaviour
     int layerMask = 1 << 9 | 1 << 0;
     float orbitX;
     float orbitY;
-    float tempX;
-    float tempY;
     float nextFireTime;
     float nextFireTimeSound;
     ParticleSystem.EmissionModule bulletFireRate;
@@ -210,15 +208,10 @@ public class PlayerController : MonoBehaviour
         float swipeX = CrossPlatformInputManager.GetAxisRaw("HorizontalSwipe");
         float swipeY = CrossPlatformInputManager.GetAxis("VerticalSwipe");
 
-        tempX = orbitX;
-        tempX += swipeX * touchSmoothing;
         // Lerp only goes part way to the target, so each swipe turns the body by a small amount.
-        orbitX = Mathf.Lerp(orbitX, tempX, lerpSmoothing * Time.deltaTime);
+        orbitX = Mathf.Lerp(orbitX, orbitX + swipeX * touchSmoothing, lerpSmoothing * Time.deltaTime);
 
-        tempY = orbitY;
-        tempY += swipeY * -1 * touchSmoothing;
-
-        orbitY = Mathf.Lerp(orbitY, tempY, lerpSmoothing * Time.deltaTime);
+        orbitY = Mathf.Lerp(orbitY, orbitY + swipeY * -1 * touchSmoothing, lerpSmoothing * Time.deltaTime);
         orbitY = Mathf.Clamp(orbitY, minOrbitY, maxOrbitY);
         transform.rotation = Quaternion.Euler(0, orbitX, 0);
         dumyUperRotation.eulerAngles = new Vector3(orbitY, dumyUperRotation.eulerAngles.y, dumyUperRotation.eulerAngles.z);

@@ -69,8 +69,6 @@ public class Timer : MonoBehaviour
 
         // The fill ratio uses totalTime, the value passed to StartTimer. With 300 and 150 left,
         // fill is 0.5.
-        float a = timeLeft;
-        a /= totalTime;
-        timeSlider.fillAmount = a;
+        timeSlider.fillAmount = timeLeft / totalTime;
     }
 }

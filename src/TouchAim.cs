@@ -9,8 +9,6 @@ public class TouchAim : MonoBehaviour
     public Transform objectToRotateV;
     private float orbitX, orbitY;
     private Vector3 orbitPosition;
-    private Quaternion orbitRotationH;
-    private Vector3 orbitRotationV;
     public float minOrbitY = -20f, maxOrbitY = 80f;
     public float orbitXSpeed = 10f, orbitYSpeed = 10f;
     public float smoothing = 0.02f;
@@ -39,13 +37,11 @@ public class TouchAim : MonoBehaviour
 
         orbitY = Mathf.Clamp(orbitY, minOrbitY, maxOrbitY);
 
-        orbitRotationH = Quaternion.Euler(0, orbitX, 0);
-        objectToRotateH.rotation = orbitRotationH;
+        objectToRotateH.rotation = Quaternion.Euler(0, orbitX, 0);
 
         // Only pitch is replaced; the current world yaw and roll are kept.
-        orbitRotationV = new Vector3(orbitY, objectToRotateV.eulerAngles.y,
+        objectToRotateV.eulerAngles = new Vector3(orbitY, objectToRotateV.eulerAngles.y,
         objectToRotateV.eulerAngles.z);
-        objectToRotateV.eulerAngles = orbitRotationV;
 
     }
 
