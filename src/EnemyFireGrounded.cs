@@ -41,7 +41,7 @@ public class EnemyFireGrounded : MonoBehaviour {
 			return;
 		}
 
-		mainCanvas.transform.transform.LookAt (target);
+		mainCanvas.transform.LookAt (target);
 		playerPos = target.position - transform.position;
 
 		// maxRange is compared with the squared distance, so a range of 10 units needs maxRange

@@ -148,12 +148,12 @@ public class PlaneController : MonoBehaviour
             if (h > 0.8f)
             {
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, (transform.eulerAngles.y + rotationSpeedH), 0);
-                planeBody.localEulerAngles = new Vector3(0, 0, 0);
+                planeBody.localEulerAngles = Vector3.zero;
             }
             else if (h < -0.8f)
             {
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, (transform.eulerAngles.y - rotationSpeedH), 0);
-                planeBody.localEulerAngles = new Vector3(0, 0, 0);
+                planeBody.localEulerAngles = Vector3.zero;
             }
         }
         else
