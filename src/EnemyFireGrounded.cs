@@ -24,7 +24,7 @@ public class EnemyFireGrounded : MonoBehaviour {
 	private AudioSource audioSource;
 	private Animator anime;
 	private bool triggerAnime = true;
-	private Vector3 playerPos;
+	private Vector3 playerOffset;
 	private bool isInRange;
 	private bool dead;
 
@@ -42,11 +42,11 @@ public class EnemyFireGrounded : MonoBehaviour {
 		}
 
 		mainCanvas.transform.LookAt (target);
-		playerPos = target.position - transform.position;
+		playerOffset = target.position - transform.position;
 
 		// maxRange is compared with the squared distance, so a range of 10 units needs maxRange
 		// 100.
-		if (playerPos.sqrMagnitude < maxRange) {
+		if (playerOffset.sqrMagnitude < maxRange) {
 			isInRange = true;
 		}else
 			isInRange = false;

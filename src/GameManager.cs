@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour {
 	private bool callOnce = true;
 	private Timer TimerRef;
 	private UIManager1 UIRef;
-	private float currenHealth;
+	private float startHealth;
 
 	void Start () {
 
@@ -53,7 +53,7 @@ public class GameManager : MonoBehaviour {
 
 		SetHealthValue ();
 		// Starting health is kept for the health bar ratio, e.g. 40 of 85 fills 0.47.
-		currenHealth = playerHealth;
+		startHealth = playerHealth;
 	}
 
 	//Set player health based on health level
@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour {
 	public void ReducePlayerHealth(float damage)
 	{
 		playerHealth -= damage;
-		playerHealthSlider.GetComponent<Image> ().fillAmount = playerHealth / currenHealth;
+		playerHealthSlider.GetComponent<Image> ().fillAmount = playerHealth / startHealth;
 	
 		// deadOnce makes the death sequence run a single time even as damage keeps arriving.
 		if (playerHealth <= 0 && deadOnce) {
@@ -134,9 +134,9 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	//Active mission popup, Called from mission trigger
-	public void ActiveMissionDailog(int missionObj, string missionDesc)
+	public void ActiveMissionDailog(int missionNumb, string missionDesc)
 	{
-		currentMissionNumb = missionObj;
+		currentMissionNumb = missionNumb;
 		missionText.text = missionDesc;
 		missionDailog.SetActive (true);
 		// Near-zero time scale practically pauses play while the popup is shown; StartMission and

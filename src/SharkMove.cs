@@ -7,27 +7,27 @@ public class SharkMove : MonoBehaviour
 {
     public Transform[] movePoints;
     public float speed;
-    int num;
+    int pointIndex;
 	// Use this for initialization
 	void Start ()
     {
         // movePoints must not be empty, or indexing throws.
-        num = Random.Range(0, movePoints.Length);
+        pointIndex = Random.Range(0, movePoints.Length);
 	}
 	
 	// Update is called once per frame
 	void Update ()
     {
         // Within one unit the shark takes a new random point, which may be the same one.
-        if (Vector3.Distance(transform.position, movePoints[num].position) > 1)
+        if (Vector3.Distance(transform.position, movePoints[pointIndex].position) > 1)
         {
             // Lerp by speed*deltaTime slows the shark as it nears the point.
-            transform.position = Vector3.Lerp(transform.position, movePoints[num].position, speed * Time.deltaTime);
-            transform.LookAt(movePoints[num].position);
+            transform.position = Vector3.Lerp(transform.position, movePoints[pointIndex].position, speed * Time.deltaTime);
+            transform.LookAt(movePoints[pointIndex].position);
         }
         else
         {
-            num = Random.Range(0, movePoints.Length);
+            pointIndex = Random.Range(0, movePoints.Length);
         }
 	}
 }
