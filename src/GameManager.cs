@@ -187,7 +187,7 @@ public class GameManager : MonoBehaviour {
 	void checkAfterWait()
 	{
 		// The mission is won once its objective has no children left.
-		if ((objectives [currentMissionNumb].transform.childCount) <= 0) //if all enemies killed
+		if (objectives [currentMissionNumb].transform.childCount <= 0) //if all enemies killed
 		{
 			TimerRef.stop = true;
 			Invoke ("WinDelay", 3);

@@ -30,10 +30,10 @@ public class TouchAim : MonoBehaviour
         PointerEventData pointerData = data as PointerEventData;
 
         // smoothing turns a pixel delta into degrees, so a 100 px drag at 0.02 gives 2 degrees.
-        orbitX += (pointerData.delta.x) * smoothing;
+        orbitX += pointerData.delta.x * smoothing;
 
         // Negated so that dragging upward lowers the X angle and tilts the view up.
-        orbitY += ((pointerData.delta.y) * -1f) * smoothing;
+        orbitY += pointerData.delta.y * -1f * smoothing;
 
         orbitY = Mathf.Clamp(orbitY, minOrbitY, maxOrbitY);
 

@@ -43,7 +43,7 @@ public class UIManager1 : MonoBehaviour
     {
         myAudio = GetComponent<AudioSource>();
 
-        coinsText.text = (PlayerPrefs.GetInt("coins")).ToString();
+        coinsText.text = PlayerPrefs.GetInt("coins").ToString();
         SetGunLevels();
         SetHealthLevels();
 
