@@ -10,14 +10,12 @@ public class Timer : MonoBehaviour
     string minuteText;
     string secondsText;
     float totalTime;
-    private float myTime;
 
     public float timeLeft = 300;
     public bool stop = true;
     // Use this for initialization
     void Start()
     {
-        myTime = timeLeft;      
     }
 
     public void StartTimer(float from) {
